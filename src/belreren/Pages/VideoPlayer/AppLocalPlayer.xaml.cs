@@ -1,0 +1,345 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using libmpv;
+using libmpv.Extensions;
+using belreren.Extensions;
+using belreren.Language;
+using belreren.M3U.Models;
+using belreren.M3U.Xtream.Entities;
+using belreren.Scheduling;
+
+namespace belreren.Pages.VideoPlayer
+{
+    public partial class LocalPlayer : Page, INotifyPropertyChanged
+    {
+        [Serializable]
+        private sealed class DelegateCache
+        {
+            public static readonly DelegateCache Instance = new DelegateCache();
+
+            public static Predicate<Player.AudioDevice.AudioDeviceInfo> AudioDeviceFilter;
+
+            public static MouseWheelEventHandler MouseWheelHandler;
+
+            public static Func<object, bool> ObjectFilter;
+        }
+
+        private sealed partial class LiveCategoryLoader
+        {
+            [StructLayout(LayoutKind.Auto)]
+            internal partial struct LoadLiveCategoriesStateMachine : IAsyncStateMachine
+            {
+                public int State;
+
+                public AsyncTaskMethodBuilder Builder;
+
+                public LiveCategoryLoader Owner;
+
+                private TaskAwaiter Awaiter;
+            }
+
+            public LocalPlayer Player;
+
+            public IList Items;
+
+            public double Position;
+
+            public Visibility Visibility;
+
+            public LiveCategoryLoader()
+            {
+            }
+
+            [AsyncStateMachine(typeof(LoadLiveCategoriesStateMachine))]
+            internal Task LoadLiveCategoriesAsync()
+            {
+                LoadLiveCategoriesStateMachine stateMachine = default(LoadLiveCategoriesStateMachine);
+                stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+                stateMachine.Owner = this;
+                stateMachine.State = -1;
+                stateMachine.Builder.Start(ref stateMachine);
+                return stateMachine.Builder.Task;
+            }
+
+            [AsyncStateMachine(typeof(LoadCategoryStateMachine))]
+            internal Task LoadCategoryAsync(XtreamCategory category, int index)
+            {
+                LoadCategoryStateMachine stateMachine = default(LoadCategoryStateMachine);
+                stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+                stateMachine.Owner = this;
+                stateMachine.Category = category;
+                stateMachine.Index = index;
+                stateMachine.State = -1;
+                stateMachine.Builder.Start(ref stateMachine);
+                return stateMachine.Builder.Task;
+            }
+
+            [AsyncStateMachine(typeof(LoadGenreStateMachine))]
+            internal Task LoadGenreAsync(MagGenre genre, int index)
+            {
+                LoadGenreStateMachine stateMachine = default(LoadGenreStateMachine);
+                stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+                stateMachine.Owner = this;
+                stateMachine.Genre = genre;
+                stateMachine.Index = index;
+                stateMachine.State = -1;
+                stateMachine.Builder.Start(ref stateMachine);
+                return stateMachine.Builder.Task;
+            }
+
+            internal void ApplyLiveCategory()
+            {
+                // A copy is taken so that later changes to _liveCollectionEntry do not alter the
+                // saved category list. An empty source still yields a fresh empty list rather than
+                // a shared one.
+                Player._liveCategory = ((Player._liveCollectionEntry.Count > 0) ? new List<M3UEntry>(Player._liveCollectionEntry) : new List<M3UEntry>());
+                Player.BackLiveCategory.IsEnabled = true;
+            }
+        }
+
+        private void ShowNotification()
+        {
+            // An empty message hides the notice by opacity only and raises no property change, so
+            // bindings keep their last value.
+            if (_notificationMessage.IsNullOrEmpty())
+            {
+                NotificationPlayerInfo.Opacity = 0.0;
+                return;
+            }
+            // A different storyboard is used while the user info panel is open, so the notice
+            // animation does not clash with that panel.
+            if (IsUserInfoOpen)
+            {
+                GetStoryboardResource<Storyboard>(ResourceStrings.GetString(-1798470798)).Begin(NotificationPlayerInfo);
+            }
+            else
+            {
+                GetStoryboardResource<Storyboard>(ResourceStrings.GetString(-1798442714)).Begin(NotificationPlayerInfo);
+            }
+            RaisePropertyChanged(ResourceStrings.GetString(-1798442737));
+        }
+
+        private void BuildTrackMenus()
+        {
+            TrackInfoClear();
+            Dictionary<Player.TrackType, Dictionary<string, string>> trackList = _player.TrackList;
+            // A null or empty track list leaves every track menu cleared by TrackInfoClear and in
+            // whatever enabled state that leaves it.
+            if (trackList == null || trackList.Count <= 0)
+            {
+                return;
+            }
+            // A menu is only built when there are at least two tracks of a kind, since a single
+            // track offers no choice. The dictionary key is shown as the header and the value is
+            // kept in Tag for the click handler.
+            if (trackList.TryGetValue(Player.TrackType.video, out Dictionary<string, string> videoTracks) && videoTracks != null && videoTracks.Count > 1)
+            {
+                string videoTrack = _player.VideoTrack;
+                videoTracks.ForEachEnumerable(delegate(KeyValuePair<string, string> rec)
+                {
+                    MenuItem menuItem = new MenuItem
+                    {
+                        Header = rec.Key,
+                        Tag = rec.Value
+                    };
+                    menuItem.Click += OnVideoSetClick;
+                    // The entry whose value matches the player's current track is checked, so the
+                    // menu opens showing the active selection.
+                    if (rec.Value == videoTrack)
+                    {
+                        menuItem.IsChecked = true;
+                    }
+                    VideoTrackMenu.Items.Add(menuItem);
+                });
+                VideoTrackMenu.IsEnabled = true;
+            }
+            if (trackList.TryGetValue(Player.TrackType.audio, out Dictionary<string, string> audioTracks) && audioTracks != null && audioTracks.Count > 1)
+            {
+                string audioTrack = _player.AudioTrack;
+                audioTracks.ForEachEnumerable(delegate(KeyValuePair<string, string> item)
+                {
+                    MenuItem menuItem = new MenuItem
+                    {
+                        Header = item.Key,
+                        Tag = item.Value
+                    };
+                    menuItem.Click += OnAudioSetClick;
+                    if (item.Value == audioTrack)
+                    {
+                        menuItem.IsChecked = true;
+                    }
+                    AudioTrackMenu.Items.Add(menuItem);
+                });
+                AudioTrackMenu.IsEnabled = true;
+            }
+            // This returns early instead of nesting, so the video and audio menus above are
+            // already filled when subtitles are absent or single.
+            if (!trackList.TryGetValue(Player.TrackType.sub, out Dictionary<string, string> subTracks) || subTracks == null || subTracks.Count <= 1)
+            {
+                return;
+            }
+            string subtitleTrack = _player.SubtitleTrack;
+            subTracks.ForEachEnumerable(delegate(KeyValuePair<string, string> item)
+            {
+                MenuItem menuItem = new MenuItem
+                {
+                    Header = item.Key,
+                    Tag = item.Value
+                };
+                menuItem.Click += OnSubSetClick;
+                if (item.Value == subtitleTrack)
+                {
+                    menuItem.IsChecked = true;
+                }
+                SubTrackMenu.Items.Add(menuItem);
+            });
+            SubTrackMenu.IsEnabled = true;
+        }
+
+        private void OnPlaybackFinished()
+        {
+            FullChannelName.Text = StringExtensions.Empty;
+            NotificationMessage = _playbackFinishedString;
+            MainWindow.Log.Write(ResourceStrings.GetString(-1798442273));
+            ResetPlayer();
+        }
+
+        private void RepeatCurrentEntry()
+        {
+            PlayAsync(CurrentEntry);
+            NotificationMessage = _repeatOneString;
+        }
+
+        /// <summary>
+        /// Subtitle download is disabled while moving on, and OnMediaLoaded turns it back on once
+        /// the next item has loaded.
+        /// </summary>
+        private void RepeatAllNext()
+        {
+            ItemSubDownload.IsEnabled = false;
+            MoveCurrent(next: true);
+            NotificationMessage = _repeatAllString;
+        }
+
+        private void OnMediaLoaded()
+        {
+            ItemSubDownload.IsEnabled = true;
+            MenuRecording.IsEnabled = true;
+            AspectMenu.IsEnabled = true;
+            CropMenu.IsEnabled = true;
+            // Recording, aspect, crop and subtitle controls are enabled only here, after media has
+            // actually loaded.
+            MediaLoadedVisibility = Visibility.Visible;
+            // A held EPG item is shown only when one was stored before loading.
+            if (_epgItemTemp != null)
+            {
+                EpgNotification = _epgItemTemp;
+            }
+            NotificationMessage = _playerPlayingString + ResourceStrings.GetString(-1798463246) + _player.MediaTitle;
+            // The stream URL passes through RedactUrl before logging, so only scheme and host of a
+            // network source are written to the log.
+            MainWindow.Log.Write(ResourceStrings.GetString(-1798442342) + _player.MediaTitle + ResourceStrings.GetString(-1798442377) + RedactUrl(_player.CurrentUrl) + ResourceStrings.GetString(-1798470571));
+        }
+
+        private static string RedactUrl(string url)
+        {
+            Uri uri;
+            if (Uri.TryCreate(url, UriKind.Absolute, out uri) && !uri.IsFile)
+            {
+                return uri.Scheme + Uri.SchemeDelimiter + uri.Authority;
+            }
+            return url;
+        }
+
+        private void OnRecordingStopRequested()
+        {
+            MainWindow.Log.Write(ResourceStrings.GetString(-1798442400));
+            // A null sender goes to the shared stop handler, so it must not depend on which
+            // control raised the event.
+            RecordingStop_Click(null, new RoutedEventArgs());
+        }
+
+        private void BeginRecording()
+        {
+            MainWindow.Log.Write(ResourceStrings.GetString(-1798442451));
+            // An unset recording folder is filled with a default under the user's Personal folder
+            // and written back to the configuration, so later recordings reuse it.
+            if (MainWindow.ConfigMng.Instance.RecordingLocation.IsNullOrEmpty())
+            {
+                MainWindow.ConfigMng.Instance.RecordingLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ResourceStrings.GetString(-1798457484), ResourceStrings.GetString(-1798457513));
+            }
+            // The digital clock takes more vertical room, so the pulse and remaining-time text are
+            // pushed 40 units lower to stay below it.
+            if (MainWindow.ConfigMng.Instance.IsDigitalClock)
+            {
+                RecordingPulse.Margin = new Thickness(0.0, 95.0, 30.0, 0.0);
+                RecRemaining.Margin = new Thickness(0.0, 160.0, 30.0, 0.0);
+            }
+            else
+            {
+                RecordingPulse.Margin = new Thickness(0.0, 55.0, 30.0, 0.0);
+                RecRemaining.Margin = new Thickness(0.0, 120.0, 30.0, 0.0);
+            }
+            RecStart.IsChecked = true;
+            _player.StartRecording(MainWindow.ConfigMng.Instance.RecordingLocation.GetCaptureFilePath(ResourceStrings.GetString(-1798442008), ResourceStrings.GetString(-1798439836)));
+            NotificationMessage = LanguageManager.GetLanguageValue(ResourceStrings.GetString(-1798442024));
+            // A failing brush lookup is swallowed so a missing resource cannot stop a recording
+            // that has already started.
+            try
+            {
+                RecPath.Fill = GetStoryboardResource<Brush>(ResourceStrings.GetString(-1798442051));
+            }
+            catch
+            {
+            }
+            RecordingPulse.IsActive = true;
+            ScheduleEntry nextEntry = SchedulerService.GetNextEntry();
+            // The remaining-time text is kept only when the schedule has an end and a next entry
+            // exists. Otherwise it is hidden and the recording timer stops.
+            if (RecSchedule.IsEnd && nextEntry != null)
+            {
+                RecRemaining.Text = nextEntry.ToString();
+                return;
+            }
+            RecRemaining.Text = StringExtensions.Empty;
+            RecRemaining.Visibility = Visibility.Collapsed;
+            _recTimer.Stop();
+        }
+
+        private void OnRecordingCompleted()
+        {
+            RecordingStop_Click(null, new RoutedEventArgs());
+            MainWindow.Log.Write(ResourceStrings.GetString(-1798442400));
+        }
+
+        private void OnScheduleChanged()
+        {
+            // Turning the schedule off stops the timer and clears all schedules before stopping
+            // the recording, so no pending entry can restart it.
+            if (!RecSchedule.IsStart)
+            {
+                _recTimer.Stop();
+                SchedulerService.ClearSchedules();
+                RecordingStop_Click(null, new RoutedEventArgs());
+                MainWindow.Log.Write(ResourceStrings.GetString(-1798442400));
+            }
+        }
+
+        private void HideShowList(object sender, EventArgs e)
+        {
+            BorderShowList.Visibility = Visibility.Collapsed;
+            PlayerPage.Focus();
+        }
+    }
+}
