@@ -11,11 +11,14 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
+using System.Windows.Threading;
 using libmpv;
 using libmpv.Extensions;
 using belreren.Extensions;
 using belreren.Language;
+using belreren.M3U.Mag;
 using belreren.M3U.Models;
+using belreren.M3U.Xtream;
 using belreren.M3U.Xtream.Entities;
 using belreren.Scheduling;
 
@@ -106,6 +109,409 @@ namespace belreren.Pages.VideoPlayer
                 Player._liveCategory = ((Player._liveCollectionEntry.Count > 0) ? new List<M3UEntry>(Player._liveCollectionEntry) : new List<M3UEntry>());
                 Player.BackLiveCategory.IsEnabled = true;
             }
+
+            public int Index = -1;
+
+            internal partial struct LoadLiveCategoriesStateMachine
+            {
+                void IAsyncStateMachine.MoveNext()
+                {
+                    LocalPlayer player = Owner.Player;
+                    try
+                    {
+                        if (State != 0)
+                        {
+                            player.ShowList.ItemsSource = Owner.Items;
+                            Awaiter = player.Dispatcher.InvokeAsync(player.ShowList.UpdateLayout, DispatcherPriority.Loaded).Task.GetAwaiter();
+                            if (!Awaiter.IsCompleted)
+                            {
+                                State = 0;
+                                Builder.AwaitUnsafeOnCompleted(ref Awaiter, ref this);
+                                return;
+                            }
+                        }
+                        State = -1;
+                        Awaiter.GetResult();
+                        player.ShowScroll.ScrollToVerticalOffset(Owner.Position);
+                        player.ShowList.SelectedIndex = Owner.Index;
+                        player.BorderShowList.Visibility = Owner.Visibility;
+                    }
+                    catch (Exception exception)
+                    {
+                        State = -2;
+                        Builder.SetException(exception);
+                        return;
+                    }
+                    State = -2;
+                    Builder.SetResult();
+                }
+
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+                {
+                    Builder.SetStateMachine(stateMachine);
+                }
+            }
+
+            [StructLayout(LayoutKind.Auto)]
+            internal struct LoadCategoryStateMachine : IAsyncStateMachine
+            {
+                public int State;
+
+                public AsyncTaskMethodBuilder Builder;
+
+                public LiveCategoryLoader Owner;
+
+                public XtreamCategory Category;
+
+                public int Index;
+
+                private TaskAwaiter<List<M3UEntry>> Awaiter;
+
+                void IAsyncStateMachine.MoveNext()
+                {
+                    Owner.LoadEntries(ref this, ref State, ref Builder, ref Awaiter, Index, (State == 0) ? null : Owner.Player._xtream.GetLiveStreamsAsync(Category.CategoryId));
+                }
+
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+                {
+                    Builder.SetStateMachine(stateMachine);
+                }
+            }
+
+            [StructLayout(LayoutKind.Auto)]
+            internal struct LoadGenreStateMachine : IAsyncStateMachine
+            {
+                public int State;
+
+                public AsyncTaskMethodBuilder Builder;
+
+                public LiveCategoryLoader Owner;
+
+                public MagGenre Genre;
+
+                public int Index;
+
+                private TaskAwaiter<List<M3UEntry>> Awaiter;
+
+                void IAsyncStateMachine.MoveNext()
+                {
+                    Owner.LoadEntries(ref this, ref State, ref Builder, ref Awaiter, Index, (State == 0) ? null : Owner.Player._mag.GetChannelsAsync(Genre.Id));
+                }
+
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+                {
+                    Builder.SetStateMachine(stateMachine);
+                }
+            }
+
+            /// <summary>
+            /// The body that the category and genre state machines share: the first step keeps the
+            /// scroll position and row and awaits the fetch, the next shows the fetched channels.
+            /// </summary>
+            private void LoadEntries<TStateMachine>(ref TStateMachine stateMachine, ref int state, ref AsyncTaskMethodBuilder builder, ref TaskAwaiter<List<M3UEntry>> awaiter, int index, Task<List<M3UEntry>> fetch) where TStateMachine : IAsyncStateMachine
+            {
+                try
+                {
+                    if (state != 0)
+                    {
+                        Position = Player.ShowScroll.VerticalOffset;
+                        Index = index;
+                        awaiter = fetch.GetAwaiter();
+                        if (!awaiter.IsCompleted)
+                        {
+                            state = 0;
+                            builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+                            return;
+                        }
+                    }
+                    state = -1;
+                    try
+                    {
+                        Player._liveCollectionEntry = awaiter.GetResult();
+                        Player.ShowList.ItemsSource = Player._liveCollectionEntry;
+                        ApplyLiveCategory();
+                    }
+                    catch (Exception exception)
+                    {
+                        Player.NotificationMessage = exception.Message;
+                    }
+                }
+                catch (Exception exception)
+                {
+                    state = -2;
+                    builder.SetException(exception);
+                    return;
+                }
+                state = -2;
+                builder.SetResult();
+            }
+        }
+
+        private readonly Player _player = new Player();
+
+        private readonly XtreamClient _xtream;
+
+        private readonly MagClient _mag;
+
+        private readonly LiveCategoryLoader _loader;
+
+        private readonly DispatcherTimer _recTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1.0) };
+
+        private readonly DispatcherTimer _showListTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5.0) };
+
+        private readonly string _playbackFinishedString = LanguageManager.GetLanguageValue("PlaybackFinished");
+
+        private readonly string _repeatOneString = LanguageManager.GetLanguageValue("RepeatOne");
+
+        private readonly string _repeatAllString = LanguageManager.GetLanguageValue("RepeatAll");
+
+        private readonly string _playerPlayingString = LanguageManager.GetLanguageValue("Playing");
+
+        private List<M3UEntry> _liveCategory = new List<M3UEntry>();
+
+        private List<M3UEntry> _liveCollectionEntry = new List<M3UEntry>();
+
+        private string _notificationMessage;
+
+        private string _epgItemTemp;
+
+        private string _epgNotification;
+
+        private Visibility _mediaLoadedVisibility = Visibility.Collapsed;
+
+        private M3UEntry _currentEntry;
+
+        private bool _isUserInfoOpen;
+
+        /// <summary>
+        /// What the end of a stream does: 0 finishes, 1 repeats the entry, 2 moves on to the next.
+        /// </summary>
+        private int _repeatMode;
+
+        public LocalPlayer(object client, IList categories)
+        {
+            InitializeComponent();
+            _xtream = client as XtreamClient;
+            _mag = client as MagClient;
+            _loader = new LiveCategoryLoader { Player = this, Items = categories, Visibility = Visibility.Visible };
+            _player.FileLoaded += delegate { Dispatcher.Invoke(() => { OnMediaLoaded(); BuildTrackMenus(); }); };
+            _player.EndFile += delegate { Dispatcher.Invoke(OnPlayerEnded); };
+            _recTimer.Tick += RecTimer_Tick;
+            _showListTimer.Tick += HideShowList;
+            _showListTimer.Tick += delegate { _showListTimer.Stop(); };
+            Loaded += delegate { _loader.LoadLiveCategoriesAsync(); };
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string NotificationMessage
+        {
+            get { return _notificationMessage; }
+            set { _notificationMessage = value; ShowNotification(); }
+        }
+
+        public Visibility MediaLoadedVisibility
+        {
+            get { return _mediaLoadedVisibility; }
+            set { _mediaLoadedVisibility = value; RaisePropertyChanged(nameof(MediaLoadedVisibility)); }
+        }
+
+        public string EpgNotification
+        {
+            get { return _epgNotification; }
+            set { _epgNotification = value; RaisePropertyChanged(nameof(EpgNotification)); }
+        }
+
+        public M3UEntry CurrentEntry
+        {
+            get { return _currentEntry; }
+            set { _currentEntry = value; RaisePropertyChanged(nameof(CurrentEntry)); }
+        }
+
+        public bool IsUserInfoOpen
+        {
+            get { return _isUserInfoOpen; }
+            set { _isUserInfoOpen = value; RaisePropertyChanged(nameof(IsUserInfoOpen)); }
+        }
+
+        private T GetStoryboardResource<T>(string key)
+        {
+            return (T)FindResource(key);
+        }
+
+        private void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        private Task PlayAsync(M3UEntry entry)
+        {
+            CurrentEntry = entry;
+            _epgItemTemp = entry.Epg;
+            FullChannelName.Text = entry.Name;
+            return Task.Run(() => _player.Load(entry.Url));
+        }
+
+        private void MoveCurrent(bool next)
+        {
+            int count = _liveCategory.Count;
+            if (count > 0)
+            {
+                PlayAsync(_liveCategory[(_liveCategory.IndexOf(CurrentEntry) + (next ? 1 : count - 1)) % count]);
+            }
+        }
+
+        private void ResetPlayer()
+        {
+            _player.Stop();
+            TrackInfoClear();
+            ItemSubDownload.IsEnabled = false;
+            MenuRecording.IsEnabled = false;
+            AspectMenu.IsEnabled = false;
+            CropMenu.IsEnabled = false;
+            MediaLoadedVisibility = Visibility.Collapsed;
+            EpgNotification = null;
+        }
+
+        private void TrackInfoClear()
+        {
+            foreach (MenuItem menu in new[] { VideoTrackMenu, AudioTrackMenu, SubTrackMenu })
+            {
+                menu.Items.Clear();
+                menu.IsEnabled = false;
+            }
+        }
+
+        private void OnVideoSetClick(object sender, RoutedEventArgs e)
+        {
+            _player.VideoTrack = CheckTrack(VideoTrackMenu, sender);
+        }
+
+        private void OnAudioSetClick(object sender, RoutedEventArgs e)
+        {
+            _player.AudioTrack = CheckTrack(AudioTrackMenu, sender);
+        }
+
+        private void OnSubSetClick(object sender, RoutedEventArgs e)
+        {
+            _player.SubtitleTrack = CheckTrack(SubTrackMenu, sender);
+        }
+
+        private static string CheckTrack(MenuItem menu, object sender)
+        {
+            foreach (MenuItem item in menu.Items)
+            {
+                item.IsChecked = item == sender;
+            }
+            return (string)((MenuItem)sender).Tag;
+        }
+
+        private void OnPlayerEnded()
+        {
+            if (RecStart.IsChecked)
+            {
+                OnRecordingStopRequested();
+            }
+            if (_repeatMode == 0)
+            {
+                OnPlaybackFinished();
+            }
+            else if (_repeatMode == 1)
+            {
+                RepeatCurrentEntry();
+            }
+            else
+            {
+                RepeatAllNext();
+            }
+        }
+
+        private void Repeat_Click(object sender, RoutedEventArgs e)
+        {
+            _repeatMode = (_repeatMode + 1) % 3;
+            ((MenuItem)sender).Header = "Repeat: " + new[] { "off", "one", "all" }[_repeatMode];
+        }
+
+        private void RecStart_Click(object sender, RoutedEventArgs e)
+        {
+            if (RecStart.IsChecked)
+            {
+                BeginRecording();
+            }
+            else
+            {
+                RecordingStop_Click(sender, e);
+            }
+        }
+
+        private void RecordingStop_Click(object sender, RoutedEventArgs e)
+        {
+            _player.StopRecording();
+            RecStart.IsChecked = false;
+            RecordingPulse.IsActive = false;
+            RecRemaining.Text = StringExtensions.Empty;
+            RecRemaining.Visibility = Visibility.Visible;
+        }
+
+        private void RecSchedule_Changed(object sender, EventArgs e)
+        {
+            if (RecSchedule.IsStart)
+            {
+                SchedulerService.ClearSchedules();
+                SchedulerService.AddSchedule(new ScheduleEntry(RecSchedule.StartTime, RecSchedule.IsEnd ? RecSchedule.EndTime : DateTime.MaxValue));
+                _recTimer.Start();
+            }
+            OnScheduleChanged();
+        }
+
+        private void RecTimer_Tick(object sender, EventArgs e)
+        {
+            ScheduleEntry nextEntry = SchedulerService.GetNextEntry();
+            if (nextEntry == null)
+            {
+                _recTimer.Stop();
+                if (RecStart.IsChecked)
+                {
+                    OnRecordingCompleted();
+                }
+            }
+            else if (!RecStart.IsChecked && DateTime.Now >= nextEntry.Start)
+            {
+                BeginRecording();
+            }
+            else
+            {
+                RecRemaining.Text = nextEntry.ToString();
+            }
+        }
+
+        private void PlayerPage_MouseMove(object sender, MouseEventArgs e)
+        {
+            BorderShowList.Visibility = Visibility.Visible;
+            _showListTimer.Stop();
+            _showListTimer.Start();
+        }
+
+        private void ShowList_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            if (ShowList.SelectedItem is XtreamCategory category)
+            {
+                _loader.LoadCategoryAsync(category, ShowList.SelectedIndex);
+            }
+            else if (ShowList.SelectedItem is MagGenre genre)
+            {
+                _loader.LoadGenreAsync(genre, ShowList.SelectedIndex);
+            }
+            else if (ShowList.SelectedItem is M3UEntry entry)
+            {
+                PlayAsync(entry);
+            }
+        }
+
+        private void BackLiveCategory_Click(object sender, RoutedEventArgs e)
+        {
+            BackLiveCategory.IsEnabled = false;
+            _loader.LoadLiveCategoriesAsync();
         }
 
         private void ShowNotification()
