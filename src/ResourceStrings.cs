@@ -526,13 +526,13 @@ internal sealed class HashUtil
 
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
 [DebuggerNonUserCode]
-internal sealed class Resources2
+internal sealed class Resources
 {
 	private static ResourceManager resourceManager;
 
 	private static CultureInfo culture;
 
-	internal Resources2()
+	internal Resources()
 	{
 	}
 
@@ -540,7 +540,7 @@ internal sealed class Resources2
 	{
 		if (resourceManager == null)
 		{
-			resourceManager = new ResourceManager(ResourceStrings.GetString(-1798442088), typeof(Resources2).Assembly);
+			resourceManager = new ResourceManager(ResourceStrings.GetString(-1798442088), typeof(Resources).Assembly);
 		}
 		return resourceManager;
 	}
