@@ -11,6 +11,7 @@ using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
+using libmpv.Extensions;
 
 internal static class LicenseGuard
 {
@@ -446,7 +447,7 @@ internal static partial class ResourceStrings
 			}
 			assembly = frame.GetMethod()?.DeclaringType?.Assembly;
 		}
-		while (!(assembly != null) || !(assembly == typeof(ResourceStrings).Assembly));
+		while (assembly == null || assembly != typeof(ResourceStrings).Assembly);
 		return true;
 	}
 
@@ -511,16 +512,16 @@ internal sealed class HashUtil
 {
 	internal static uint ComputeFnvHash(string str)
 	{
-		uint num = default(uint);
+		uint hash = 0u;
 		if (str != null)
 		{
-			num = 2166136261u;
+			hash = 2166136261u;
 			for (int i = 0; i < str.Length; i++)
 			{
-				num = (uint)((str[i] ^ (int)num) * 16777619);
+				hash = (str[i] ^ hash) * 16777619;
 			}
 		}
-		return num;
+		return hash;
 	}
 }
 
@@ -574,7 +575,7 @@ public static class FileExtensions
 
 	public static byte[] ReadAllBytes(this string str)
 	{
-		if (libmpv.Extensions.StringExtensions.IsNullOrEmpty(str))
+		if (str.IsNullOrEmpty())
 		{
 			return null;
 		}
@@ -587,32 +588,32 @@ public static class FileExtensions
 				{
 					return null;
 				}
-				byte[] array = new byte[length];
-				using (BinaryReader binaryReader = new BinaryReader(fileStream))
+				byte[] bytes = new byte[length];
+				using (BinaryReader reader = new BinaryReader(fileStream))
 				{
-					int num = 0;
-					int num2;
+					int total = 0;
+					int read;
 					do
 					{
-						num2 = binaryReader.Read(array, num, (int)length - num);
-						num += num2;
-						if (num == length)
+						read = reader.Read(bytes, total, (int)length - total);
+						total += read;
+						if (total == length)
 						{
 							length += 8192;
-							byte[] array2 = new byte[length];
-							Buffer.BlockCopy(array, 0, array2, 0, num);
-							array = array2;
+							byte[] grown = new byte[length];
+							Buffer.BlockCopy(bytes, 0, grown, 0, total);
+							bytes = grown;
 						}
 					}
-					while (num2 != 0);
-					if (num != array.Length)
+					while (read != 0);
+					if (total != bytes.Length)
 					{
-						byte[] trimmed = new byte[num];
-						Buffer.BlockCopy(array, 0, trimmed, 0, num);
-						array = trimmed;
+						byte[] trimmed = new byte[total];
+						Buffer.BlockCopy(bytes, 0, trimmed, 0, total);
+						bytes = trimmed;
 					}
 				}
-				return array;
+				return bytes;
 			}
 		}
 		catch
@@ -652,17 +653,17 @@ internal static partial class CallerGuard
 	{
 		StackTrace stackTrace = new StackTrace();
 		StackFrame frame = stackTrace.GetFrame(3);
-		MethodBase methodBase = ((frame == null) ? null : frame.GetMethod());
-		Type type = ((methodBase == null) ? null : methodBase.DeclaringType);
+		MethodBase methodBase = frame?.GetMethod();
+		Type type = methodBase?.DeclaringType;
 		if (type == typeof(RuntimeMethodHandle))
 		{
 			return false;
 		}
-		if ((object)type == null)
+		if (type == null)
 		{
 			return false;
 		}
-		if ((object)type.Assembly != typeof(CallerGuard).Assembly)
+		if (type.Assembly != typeof(CallerGuard).Assembly)
 		{
 			return false;
 		}
