@@ -151,7 +151,6 @@ internal static partial class ResourceStrings
 				Assembly executingAssembly = Assembly.GetExecutingAssembly();
 				Assembly callingAssembly = Assembly.GetCallingAssembly();
 				integrityState |= -1796144612 - baseKey + maskKey;
-				Assembly assembly = executingAssembly;
 				StringBuilder stringBuilder = new StringBuilder();
 				int resourceChars = (1961971818 ^ baseKey) - maskKey;
 				stringBuilder.Append((char)resourceChars).Append((char)(resourceChars >> 16));
@@ -163,7 +162,7 @@ internal static partial class ResourceStrings
 				stringBuilder.Append((char)resourceChars).Append((char)(resourceChars >> 16));
 				resourceChars = -1795665811 ^ baseKey ^ maskKey;
 				stringBuilder.Append((char)resourceChars);
-				Stream manifestResourceStream = assembly.GetManifestResourceStream(stringBuilder.ToString());
+				Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(stringBuilder.ToString());
 				int skipFrames = 2;
 				StackTrace stackTrace = new StackTrace(skipFrames, fNeedFileInfo: false);
 				integrityState ^= (1797761452 + baseKey - maskKey) | skipFrames;
@@ -222,13 +221,11 @@ internal static partial class ResourceStrings
 				derived ^= baseKey + -1101861563 - maskKey;
 				constructorSeed = 0;
 				long guardToken = CallerGuard.ComputeToken();
-				derived ^= (int)(uint)guardToken;
+				derived ^= (int)guardToken;
 				derived ^= (1266748102 ^ baseKey) + maskKey;
 				int accumulator = 0;
-				int iterationSeed = derived;
-				int mixed = iterationSeed;
-				int initialValue = mixed;
-				IValueEnumerable<int> enumerator = ((ValueSequence<int>)new Iteration.ThreadBoundEnumerable((-1492939632 + baseKey) | maskKey) { currentValue = initialValue }).GetEnumerator();
+				int mixed = derived;
+				IValueEnumerable<int> enumerator = new Iteration.ThreadBoundEnumerable((-1492939632 + baseKey) | maskKey) { currentValue = derived }.GetEnumerator();
 				try
 				{
 					while (((IEnumerationCursor)enumerator).MoveNext())
@@ -245,8 +242,7 @@ internal static partial class ResourceStrings
 						enumerator.Dispose();
 					}
 				}
-				int result = mixed;
-				int scrambled = result * ((-1795660013 ^ baseKey) - maskKey) % (baseKey + -1465197953 + maskKey);
+				int scrambled = mixed * ((-1795660013 ^ baseKey) - maskKey) % (baseKey + -1465197953 + maskKey);
 				derived ^= -~~-(-~~-(-~~((baseKey ^ -2146238273) - maskKey)));
 				int correction = (scrambled - (836709309 ^ baseKey ^ maskKey)) ^ (baseKey + 1038204609 + maskKey);
 				derived += correction;
@@ -308,16 +304,13 @@ internal static partial class ResourceStrings
 			int check = marker - 12;
 			header &= 1761375085 - baseKey - maskKey;
 			byte[] data = stream.ReadBytes(header);
-			byte[] token = publicKeyToken;
 			bool isAscii = (flags & (-349728666 + baseKey ^ maskKey)) != 0;
 			bool isCompressed = (flags & (-1260884070 - baseKey + maskKey)) != 0;
 			bool skipCache = (flags & (-721915794 ^ baseKey ^ maskKey)) != 0;
-			byte[] keyBytes = key;
-			byte[] buffer = data;
-			byte salt = keyBytes[1];
-			int dataLength = buffer.Length;
+			byte salt = key[1];
+			int dataLength = data.Length;
 			byte previous = (byte)(11 + dataLength ^ salt + 7);
-			uint generator = (keyBytes[0] | ((uint)keyBytes[2] << 8)) + ((uint)previous << 3);
+			uint generator = (key[0] | ((uint)key[2] << 8)) + ((uint)previous << 3);
 			ushort random = 0;
 			for (int j = 0; j < dataLength; j++)
 			{
@@ -328,17 +321,16 @@ internal static partial class ResourceStrings
 				}
 				byte low = (byte)random;
 				random >>= 8;
-				byte original = buffer[j];
-				buffer[j] = (byte)(original ^ salt ^ previous + 3 ^ low);
+				byte original = data[j];
+				data[j] = (byte)(original ^ salt ^ previous + 3 ^ low);
 				previous = original;
 			}
-			data = buffer;
-			if ((token != null) != (marker != expected))
+			if ((publicKeyToken != null) != (marker != expected))
 			{
 				for (int k = 0; k < header; k++)
 				{
-					byte rotated = token[7 & k];
-					rotated = (byte)((byte)(rotated << 3) | (rotated >> 5));
+					byte rotated = publicKeyToken[7 & k];
+					rotated = (byte)((rotated << 3) | (rotated >> 5));
 					data[k] ^= rotated;
 				}
 			}
