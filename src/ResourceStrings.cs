@@ -669,10 +669,6 @@ internal static partial class CallerGuard
 
 	private sealed class TokenProbe
 	{
-		public TokenProbe()
-		{
-		}
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static int ComputeProbeToken()
 		{
@@ -682,36 +678,21 @@ internal static partial class CallerGuard
 
 	private sealed class ProbeMarkerA
 	{
-		public ProbeMarkerA()
-		{
-		}
 	}
 
 	private sealed class ProbeMarkerB
 	{
-		public ProbeMarkerB()
-		{
-		}
 	}
 
 	private sealed class ProbeMarkerC
 	{
-		public ProbeMarkerC()
-		{
-		}
 	}
 
 	private sealed class ProbeMarkerD
 	{
-		public ProbeMarkerD()
-		{
-		}
 	}
 
 	private sealed partial class ProbeMarkerE
 	{
-		public ProbeMarkerE()
-		{
-		}
 	}
 }

@@ -60,10 +60,6 @@ namespace belreren.Pages.VideoPlayer
 
             public Visibility Visibility;
 
-            public LiveCategoryLoader()
-            {
-            }
-
             [AsyncStateMachine(typeof(LoadLiveCategoriesStateMachine))]
             internal Task LoadLiveCategoriesAsync()
             {
