@@ -100,9 +100,8 @@ namespace belreren.Pages.VideoPlayer
             internal void ApplyLiveCategory()
             {
                 // A copy is taken so that later changes to _liveCollectionEntry do not alter the
-                // saved category list. An empty source still yields a fresh empty list rather than
-                // a shared one.
-                Player._liveCategory = ((Player._liveCollectionEntry.Count > 0) ? new List<M3UEntry>(Player._liveCollectionEntry) : new List<M3UEntry>());
+                // saved category list.
+                Player._liveCategory = new List<M3UEntry>(Player._liveCollectionEntry);
                 Player.BackLiveCategory.IsEnabled = true;
             }
 
@@ -330,7 +329,7 @@ namespace belreren.Pages.VideoPlayer
             set { _isUserInfoOpen = value; RaisePropertyChanged(nameof(IsUserInfoOpen)); }
         }
 
-        private T GetStoryboardResource<T>(string key)
+        private T GetResource<T>(string key)
         {
             return (T)FindResource(key);
         }
@@ -523,11 +522,11 @@ namespace belreren.Pages.VideoPlayer
             // animation does not clash with that panel.
             if (IsUserInfoOpen)
             {
-                GetStoryboardResource<Storyboard>(ResourceStrings.GetString(-1798470798)).Begin(NotificationPlayerInfo);
+                GetResource<Storyboard>(ResourceStrings.GetString(-1798470798)).Begin(NotificationPlayerInfo);
             }
             else
             {
-                GetStoryboardResource<Storyboard>(ResourceStrings.GetString(-1798442714)).Begin(NotificationPlayerInfo);
+                GetResource<Storyboard>(ResourceStrings.GetString(-1798442714)).Begin(NotificationPlayerInfo);
             }
             RaisePropertyChanged(ResourceStrings.GetString(-1798442737));
         }
@@ -548,17 +547,17 @@ namespace belreren.Pages.VideoPlayer
             if (trackList.TryGetValue(Player.TrackType.video, out Dictionary<string, string> videoTracks) && videoTracks != null && videoTracks.Count > 1)
             {
                 string videoTrack = _player.VideoTrack;
-                videoTracks.ForEachEnumerable(delegate(KeyValuePair<string, string> rec)
+                videoTracks.ForEachEnumerable(delegate(KeyValuePair<string, string> item)
                 {
                     MenuItem menuItem = new MenuItem
                     {
-                        Header = rec.Key,
-                        Tag = rec.Value
+                        Header = item.Key,
+                        Tag = item.Value
                     };
                     menuItem.Click += OnVideoSetClick;
                     // The entry whose value matches the player's current track is checked, so the
                     // menu opens showing the active selection.
-                    if (rec.Value == videoTrack)
+                    if (item.Value == videoTrack)
                     {
                         menuItem.IsChecked = true;
                     }
@@ -700,7 +699,7 @@ namespace belreren.Pages.VideoPlayer
             // that has already started.
             try
             {
-                RecPath.Fill = GetStoryboardResource<Brush>(ResourceStrings.GetString(-1798442051));
+                RecPath.Fill = GetResource<Brush>(ResourceStrings.GetString(-1798442051));
             }
             catch
             {
