@@ -38,10 +38,10 @@ namespace belreren.Pages.VideoPlayer
             public static Func<object, bool> ObjectFilter;
         }
 
-        private sealed partial class LiveCategoryLoader
+        private sealed class LiveCategoryLoader
         {
             [StructLayout(LayoutKind.Auto)]
-            internal partial struct LoadLiveCategoriesStateMachine : IAsyncStateMachine
+            internal struct LoadLiveCategoriesStateMachine : IAsyncStateMachine
             {
                 public int State;
 
@@ -50,6 +50,43 @@ namespace belreren.Pages.VideoPlayer
                 public LiveCategoryLoader Owner;
 
                 private TaskAwaiter Awaiter;
+
+                void IAsyncStateMachine.MoveNext()
+                {
+                    LocalPlayer player = Owner.Player;
+                    try
+                    {
+                        if (State != 0)
+                        {
+                            player.ShowList.ItemsSource = Owner.Items;
+                            Awaiter = player.Dispatcher.InvokeAsync(player.ShowList.UpdateLayout, DispatcherPriority.Loaded).Task.GetAwaiter();
+                            if (!Awaiter.IsCompleted)
+                            {
+                                State = 0;
+                                Builder.AwaitUnsafeOnCompleted(ref Awaiter, ref this);
+                                return;
+                            }
+                        }
+                        State = -1;
+                        Awaiter.GetResult();
+                        player.ShowScroll.ScrollToVerticalOffset(Owner.Position);
+                        player.ShowList.SelectedIndex = Owner.Index;
+                        player.BorderShowList.Visibility = Owner.Visibility;
+                    }
+                    catch (Exception exception)
+                    {
+                        State = -2;
+                        Builder.SetException(exception);
+                        return;
+                    }
+                    State = -2;
+                    Builder.SetResult();
+                }
+
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+                {
+                    Builder.SetStateMachine(stateMachine);
+                }
             }
 
             public LocalPlayer Player;
@@ -59,6 +96,8 @@ namespace belreren.Pages.VideoPlayer
             public double Position;
 
             public Visibility Visibility;
+
+            public int Index = -1;
 
             [AsyncStateMachine(typeof(LoadLiveCategoriesStateMachine))]
             internal Task LoadLiveCategoriesAsync()
@@ -103,48 +142,6 @@ namespace belreren.Pages.VideoPlayer
                 // saved category list.
                 Player._liveCategory = new List<M3UEntry>(Player._liveCollectionEntry);
                 Player.BackLiveCategory.IsEnabled = true;
-            }
-
-            public int Index = -1;
-
-            internal partial struct LoadLiveCategoriesStateMachine
-            {
-                void IAsyncStateMachine.MoveNext()
-                {
-                    LocalPlayer player = Owner.Player;
-                    try
-                    {
-                        if (State != 0)
-                        {
-                            player.ShowList.ItemsSource = Owner.Items;
-                            Awaiter = player.Dispatcher.InvokeAsync(player.ShowList.UpdateLayout, DispatcherPriority.Loaded).Task.GetAwaiter();
-                            if (!Awaiter.IsCompleted)
-                            {
-                                State = 0;
-                                Builder.AwaitUnsafeOnCompleted(ref Awaiter, ref this);
-                                return;
-                            }
-                        }
-                        State = -1;
-                        Awaiter.GetResult();
-                        player.ShowScroll.ScrollToVerticalOffset(Owner.Position);
-                        player.ShowList.SelectedIndex = Owner.Index;
-                        player.BorderShowList.Visibility = Owner.Visibility;
-                    }
-                    catch (Exception exception)
-                    {
-                        State = -2;
-                        Builder.SetException(exception);
-                        return;
-                    }
-                    State = -2;
-                    Builder.SetResult();
-                }
-
-                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
-                {
-                    Builder.SetStateMachine(stateMachine);
-                }
             }
 
             [StructLayout(LayoutKind.Auto)]
